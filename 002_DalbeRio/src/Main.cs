@@ -620,9 +620,9 @@ namespace DalbeRio
                 // Any build suffix after '+' is dropped from the version. For example,
                 // "1.4.2+a1b2" is sent as "1.4.2". With no version attribute, "0.0.0" is sent.
                 return _portal ??= new DalbeRio.Classes.Portal.PortalClient(
-                    new Uri(PortalUrl),
-                    clientAppCode: PortalAppCode,
-                    clientVersion: (Assembly.GetExecutingAssembly()
+                    new Uri(Environment.GetEnvironmentVariable("LAMA_PORTAL_URL") is { } portalUrl && !string.IsNullOrWhiteSpace(portalUrl) ? portalUrl : PortalUrl),
+                    appCode: PortalAppCode,
+                    appVersion: (Assembly.GetExecutingAssembly()
                             .GetCustomAttribute<AssemblyInformationalVersionAttribute>()?.InformationalVersion
                         ?? "0.0.0").Split('+')[0],
                     store: new DalbeRio.Classes.Portal.FileCredentialStore(Path.Combine(

@@ -406,7 +406,7 @@ namespace DalbeRio.Windows
                 http.DefaultRequestHeaders.UserAgent.ParseAdd("DalbeRio");
 
                 using var response = await http.GetAsync(
-                    "https://voiceattack.com/filesend.aspx?id=VoiceAttackInstaller.exe",
+                    Environment.GetEnvironmentVariable("LAMA_VOICEATTACK_URL") is { } url && !string.IsNullOrWhiteSpace(url) ? url : "https://voiceattack.com/filesend.aspx?id=VoiceAttackInstaller.exe",
                     HttpCompletionOption.ResponseHeadersRead);
                 response.EnsureSuccessStatusCode();
 
@@ -559,7 +559,7 @@ namespace DalbeRio.Windows
                 http.DefaultRequestHeaders.UserAgent.ParseAdd("DalbeRio");
 
                 using var response = await http.GetAsync(
-                    "https://download.gameglass.gg/hub/GameGlass.exe",
+                    Environment.GetEnvironmentVariable("LAMA_GAMEGLASS_URL") is { } url && !string.IsNullOrWhiteSpace(url) ? url : "https://download.gameglass.gg/hub/GameGlass.exe",
                     HttpCompletionOption.ResponseHeadersRead);
                 response.EnsureSuccessStatusCode();
 

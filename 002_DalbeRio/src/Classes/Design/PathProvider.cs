@@ -1,6 +1,6 @@
 namespace DalbeRio.Classes.Design;
 
-using DalbeRio.Classes.Settings;
+using DalbeRio.Classes;
 
 public static class PathProvider
 {

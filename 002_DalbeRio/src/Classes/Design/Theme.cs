@@ -111,7 +111,7 @@ public static class Theme
                     registeredFiles.Add(target);
             }
             if (registeredFiles.Count > 0)
-                SendMessageTimeout(new(0xffff), 0x001D, IntPtr.Zero, IntPtr.Zero, 0x0002, 1000, out _);
+                SendMessageTimeout((nint)0xffff, 0x001D, IntPtr.Zero, IntPtr.Zero, 0x0002, 1000, out _);
         }
         catch (Exception exc)
         {

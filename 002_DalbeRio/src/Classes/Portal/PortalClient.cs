@@ -86,7 +86,7 @@ public sealed class PortalClient
 
     /// <summary>Aktualisiert Rechnername, Version, Betriebssystem und Sprache dieser Installation.</summary>
     public Task UpdateContextAsync(CancellationToken ct = default) =>
-        SendAsync<PortalIdentity>(HttpMethod.Patch, "me", ContextBody(null), authorized: true, ct);
+        SendAsync<PortalIdentity>(new HttpMethod("PATCH"), "me", ContextBody(null), authorized: true, ct);
 
     // --- intern ---
 

@@ -20,7 +20,7 @@ namespace DalbeRio.Classes.Update {
         /// <summary>
         /// Any channel other than "beta", including null, maps to "release".
         /// </summary>
-        public static UpdateManager Create(string channel) {
+        public static UpdateManager Create(string? channel = null) {
             var options = new UpdateOptions {
                 ExplicitChannel = channel == "beta" ? "beta" : "release",
             };
