@@ -152,7 +152,7 @@ namespace DalbeRio
             _hints.Attach(RBTN_LiveSave, Loc.Get("Hint.Sichern.Title"),
                 () => Loc.Get("Hint.Sichern.Body") + "\n\n"
                     + Loc.Get("Hint.Sichern.PathLabel") + ": "
-                    + (confsettings?.FolderPath?.BackupFolder ?? Loc.Get("Hint.Sichern.NotSet")));
+                    + (confsettings?.FolderPath?.BackupFolder is { Length: > 0 } backup ? backup : Loc.Get("Hint.Sichern.NotSet")));
             _hints.Attach(LBC_Launcher, Loc.Get("Hint.Launcher.Title"), Loc.Get("Hint.Launcher.Body"));
 
             _hints.Attach(LBL_PtuKeymapFound, Loc.Get("Hint.Keymap.Title"), Loc.Get("Hint.Keymap.Body"));
@@ -164,7 +164,7 @@ namespace DalbeRio
             _hints.Attach(BTN_PtuSave, Loc.Get("Hint.Sichern.Title"),
                 () => Loc.Get("Hint.Sichern.Body") + "\n\n"
                     + Loc.Get("Hint.Sichern.PathLabel") + ": "
-                    + (confsettings?.FolderPath?.BackupFolder ?? Loc.Get("Hint.Sichern.NotSet")));
+                    + (confsettings?.FolderPath?.BackupFolder is { Length: > 0 } backup ? backup : Loc.Get("Hint.Sichern.NotSet")));
         }
         protected override void OnFormClosed(FormClosedEventArgs e)
         {
