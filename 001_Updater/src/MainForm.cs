@@ -238,11 +238,12 @@ namespace Updater
         {
             if (this.InvokeRequired)
             {
-                this.Invoke(new Action(() => { lblStatus.Text = text; }));
+                this.Invoke(new Action(() => { lblStatus.Text = text; txtLog.AppendText(text + "\r\n"); }));
             }
             else
             {
                 lblStatus.Text = text;
+                txtLog.AppendText(text + "\r\n");
             }
             Logger.Info(text);
         }

@@ -17,6 +17,9 @@ namespace Updater
             var channel = channelArg?.Split('=')[1].ToLower() ?? "release";
             if (channel == "beta")
                 UpdateSettings.UpdateInfoUrl = UpdateSettings.BetaUpdateInfoUrl;
+            // UPDATER_URL, when not blank, overrides the URL from settings.
+            var envUrl = Environment.GetEnvironmentVariable("UPDATER_URL");
+            if (!string.IsNullOrWhiteSpace(envUrl)) UpdateSettings.UpdateInfoUrl = envUrl;
 
             Application.Run(new MainForm(autoStart));
         }

@@ -131,6 +131,13 @@ namespace Updater.Config
     }
 
     /// <summary>
+    /// Eintrag in UpdateConfig.Files; seine Felder liest niemand.
+    /// </summary>
+    public class UpdateFile
+    {
+    }
+
+    /// <summary>
     /// This is a separate UpdateSettings from the one in the Updater namespace, and its defaults
     /// differ, for example the URL and installer arguments. Which one applies depends on the using
     /// directives.
