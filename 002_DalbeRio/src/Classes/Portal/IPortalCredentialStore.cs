@@ -6,7 +6,7 @@ public interface IPortalCredentialStore
     /// <summary>
     /// Returns the stored credentials, which are optional and may be absent.
     /// </summary>
-    PortalCredentials Load();
+    PortalCredentials? Load();
 
     void Save(PortalCredentials credentials);
 

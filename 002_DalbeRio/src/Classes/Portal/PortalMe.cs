@@ -1,0 +1,4 @@
+namespace DalbeRio.Classes.Portal;
+
+/// <summary>Antwort von GET me.</summary>
+public sealed class PortalMe;
