@@ -320,7 +320,7 @@ namespace DalbeRio
         private void SetAppStartStatus(StatusDot statusLabel, bool installed, bool enabled, bool autoStart)
         {
             statusLabel.Visible = installed && enabled;
-            if (!statusLabel.Visible)
+            if (!(installed && enabled))
             {
                 UpdateStatusRows();
                 return;
@@ -341,7 +341,10 @@ namespace DalbeRio
         private void UpdateStatusRows()
         {
             // The second status row is needed only while at least one helper-app dot is visible.
-            bool hasApps = LBL_GameGlassFile.Visible || LBL_VoiceAttackFile.Visible;
+            // Read from the settings, not from Visible: a dot in a hidden row, or in a form not yet
+            // shown, reads false.
+            bool hasApps = confsettings.GameGlass.CheckGameglass && File.Exists(PathProvider.GameGlassFile)
+                || confsettings.VoiceAttack.CheckVoiceAttack && File.Exists(PathProvider.VoiceAttackFile);
             FLP_StatusRight.Visible = hasApps;
             PAN_StatusSep.Visible = hasApps;
             // Each status row is 31 px: 30 px of content plus a 1 px line. Two rows make 62 px.

@@ -5,9 +5,10 @@
 // Ohne Argumente: kleines Fenster mit dem eigenen Dateinamen als Titel, bis es geschlossen wird.
 // Mit Zielordner (/D= oder /DIR=): kopiert sich dorthin unter dem Namen aus HOSTAPP_INSTALLS, Exit-Code 0.
 // Andere Argumente: Exit-Code 0.
-using System.Reflection;
 
-var self = Assembly.GetEntryAssembly()!.Location;
+// Die eigene Datei: das laufende Programm, unter Mono ohne Bündel (mkbundle) die Assembly.
+var module = System.Diagnostics.Process.GetCurrentProcess().MainModule!.FileName;
+var self = Path.GetFileName(module).StartsWith("mono") ? System.Reflection.Assembly.GetEntryAssembly()!.Location : module;
 if (args.Length == 0)
 {
     Application.Run(new Form { Text = Path.GetFileNameWithoutExtension(self), Size = new Size(320, 120) });

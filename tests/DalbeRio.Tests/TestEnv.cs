@@ -1,0 +1,202 @@
+// Gemeinsame Helfer der DalbeRio-Tests:
+// - TestEnv: eigenes AppData/LocalAppData je Testlauf (gesetzt, bevor eine Klasse des Programms geladen wird),
+//   frische Ordner, Pfad der HostApp (steht für die Windows-Programme, siehe stubs/HostApp).
+// - Ui.Run: UI-Code auf einem festen STA-Thread mit Nachrichtenschleife; Ui.WaitUntil pumpt, bis eine Bedingung gilt.
+// - DialogAnswerer: beantwortet modale Dialoge (MessageBox, Formulare), solange er lebt.
+// - FileServer: liefert Dateien aus einem Ordner über HttpListener auf 127.0.0.1.
+using System.Collections.Concurrent;
+using System.Diagnostics;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using System.Runtime.CompilerServices;
+using System.Runtime.ExceptionServices;
+using System.Windows.Forms;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace DalbeRio.Tests;
+
+public static class TestEnv
+{
+    public static readonly string Root = Path.Combine(Path.GetTempPath(), "dalberio-tests-" + Guid.NewGuid().ToString("N"));
+
+    [ModuleInitializer]
+    internal static void Init()
+    {
+        Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path.Combine(Root, "config"));
+        Environment.SetEnvironmentVariable("XDG_DATA_HOME", Path.Combine(Root, "data"));
+        // Kein Test erreicht die festen Adressen: ohne eigenen Server zeigen sie auf einen geschlossenen Port.
+        Environment.SetEnvironmentVariable("LAMA_STATUS_URL", "http://127.0.0.1:9/index.json");
+        Environment.SetEnvironmentVariable("LAMA_PORTAL_URL", "http://127.0.0.1:9/");
+    }
+
+    /// <summary>%AppData%\Velmerex\DalbeRio, wie SettingsManager und ShowLog ihn bilden.</summary>
+    public static string AppFolder => Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "Velmerex", "DalbeRio");
+
+    public static string SettingsJson => Path.Combine(AppFolder, "settings.json");
+
+    public static string HostApp => Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "HostApp.exe");
+
+    public static string NewDir()
+    {
+        var dir = Path.Combine(Root, Guid.NewGuid().ToString("N").Substring(0, 8));
+        Directory.CreateDirectory(dir);
+        return dir;
+    }
+
+    /// <summary>
+    /// Legt die HostApp unter dem Namen an, den ein Lauf braucht (z. B. "RSI Launcher.exe"); außerhalb von
+    /// Windows das Bündel "HostApp" (stubs/HostApp), das Mono unter diesem Namen als Prozess wiederfindet.
+    /// </summary>
+    public static string CopyHostApp(string folder, string fileName)
+    {
+        Directory.CreateDirectory(folder);
+        var target = Path.Combine(folder, fileName);
+        var bundle = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "HostApp");
+        File.Copy(File.Exists(bundle) ? bundle : HostApp, target, true);
+        return target;
+    }
+}
+
+public static class Ui
+{
+    private static readonly BlockingCollection<Action> Queue = new();
+
+    static Ui()
+    {
+        var thread = new Thread(() => { foreach (var action in Queue.GetConsumingEnumerable()) action(); }) { IsBackground = true };
+        thread.SetApartmentState(ApartmentState.STA);
+        thread.Start();
+    }
+
+    public static void Run(Action body) => Run(() => { body(); return Task.CompletedTask; });
+
+    /// <summary>Führt den Testkörper auf dem UI-Thread aus und pumpt, bis er fertig ist.</summary>
+    public static void Run(Func<Task> body)
+    {
+        ExceptionDispatchInfo? error = null;
+        using var done = new ManualResetEventSlim();
+        Queue.Add(() =>
+        {
+            try
+            {
+                SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
+                var task = body();
+                WaitUntil(() => task.IsCompleted, 120_000);
+                task.GetAwaiter().GetResult();
+            }
+            catch (Exception ex) { error = ExceptionDispatchInfo.Capture(ex); }
+            finally
+            {
+                foreach (var form in Application.OpenForms.Cast<Form>().ToList())
+                {
+                    // Close vor Dispose, damit OnFormClosed läuft (Main gibt dort die Hinweis-Timer frei).
+                    form.Close();
+                    form.Dispose();
+                }
+                done.Set();
+            }
+        });
+        done.Wait();
+        error?.Throw();
+    }
+
+    /// <summary>Pumpt die Nachrichten des UI-Threads, bis die Bedingung gilt.</summary>
+    public static void WaitUntil(Func<bool> condition, int timeoutMs = 15_000)
+    {
+        var watch = Stopwatch.StartNew();
+        while (!condition())
+        {
+            if (watch.ElapsedMilliseconds > timeoutMs) throw new TimeoutException("Bedingung nicht erreicht.");
+            Application.DoEvents();
+            Thread.Sleep(10);
+        }
+    }
+
+    public static T Find<T>(Control root, string name) where T : Control => (T)root.Controls.Find(name, true).Single();
+
+    /// <summary>Eintrag eines Menüs (MenuStrip) nach Name, auch in Untermenüs.</summary>
+    public static ToolStripMenuItem MenuItem(Form form, string name) =>
+        form.Controls.OfType<MenuStrip>().SelectMany(m => All(m.Items)).OfType<ToolStripMenuItem>().Single(i => i.Name == name);
+
+    private static IEnumerable<ToolStripItem> All(ToolStripItemCollection items) =>
+        items.Cast<ToolStripItem>().SelectMany(i => new[] { i }.Concat(i is ToolStripDropDownItem d ? All(d.DropDownItems) : []));
+}
+
+/// <summary>
+/// Beantwortet jeden neu geöffneten modalen Dialog mit dem Ergebnis von <c>answer</c> und merkt sich
+/// seine Texte. DialogResult.None lässt den Dialog offen (der Test bedient ihn dann selbst).
+/// </summary>
+public sealed class DialogAnswerer : IDisposable
+{
+    private readonly System.Windows.Forms.Timer _timer = new() { Interval = 50 };
+    private readonly HashSet<Form> _seen = [];
+
+    public List<string> Texts { get; } = [];
+
+    public DialogAnswerer(Func<Form, DialogResult> answer)
+    {
+        _timer.Tick += (_, _) =>
+        {
+            foreach (var form in Application.OpenForms.Cast<Form>().Where(f => f.Modal && f.Visible).ToList())
+            {
+                if (!_seen.Add(form)) continue;
+                Texts.Add(TextOf(form));
+                var result = answer(form);
+                if (result != DialogResult.None) form.DialogResult = result;
+            }
+        };
+        _timer.Start();
+    }
+
+    public DialogAnswerer(DialogResult result) : this(_ => result) { }
+
+    /// <summary>Titel, Meldungstext (Monos MessageBox zeichnet ihn selbst) und die Texte der Steuerelemente.</summary>
+    public static string TextOf(Control control) =>
+        string.Join("\n", new[] { control.Text, control.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance)?.GetValue(control) as string }
+            .Concat(control.Controls.Cast<Control>().Select(TextOf)).Where(t => !string.IsNullOrEmpty(t)));
+
+    public void Dispose() => _timer.Dispose();
+}
+
+/// <summary>Liefert die Dateien eines Ordners über HTTP auf 127.0.0.1 (HEAD und GET).</summary>
+public sealed class FileServer : IDisposable
+{
+    private readonly HttpListener _listener = new();
+
+    public string Folder { get; } = TestEnv.NewDir();
+    public string Url { get; }
+
+    public FileServer()
+    {
+        var probe = new TcpListener(IPAddress.Loopback, 0);
+        probe.Start();
+        Url = $"http://127.0.0.1:{((IPEndPoint)probe.LocalEndpoint).Port}/";
+        probe.Stop();
+        _listener.Prefixes.Add(Url);
+        _listener.Start();
+        _ = ServeAsync();
+    }
+
+    private async Task ServeAsync()
+    {
+        while (_listener.IsListening)
+        {
+            HttpListenerContext context;
+            try { context = await _listener.GetContextAsync(); }
+            catch { return; }
+            var path = Path.Combine(Folder, Uri.UnescapeDataString(context.Request.Url!.AbsolutePath.TrimStart('/')));
+            if (File.Exists(path))
+            {
+                var bytes = File.ReadAllBytes(path);
+                context.Response.ContentLength64 = bytes.Length;
+                if (context.Request.HttpMethod != "HEAD") await context.Response.OutputStream.WriteAsync(bytes, 0, bytes.Length);
+            }
+            else context.Response.StatusCode = 404;
+            context.Response.Close();
+        }
+    }
+
+    public void Dispose() => _listener.Close();
+}
