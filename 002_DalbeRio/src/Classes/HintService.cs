@@ -51,6 +51,8 @@ namespace DalbeRio.Classes
             {
                 control.MouseEnter += OnMouseEnter;
                 control.MouseLeave += OnMouseLeave;
+                // Ein Klick kann einen modalen Dialog öffnen, bevor MouseLeave ankommt: der Hinweis geht vorher weg.
+                control.MouseDown += OnMouseLeave;
             }
             _hints[control] = (title, body);
         }
@@ -94,6 +96,7 @@ namespace DalbeRio.Classes
             {
                 control.MouseEnter -= OnMouseEnter;
                 control.MouseLeave -= OnMouseLeave;
+                control.MouseDown -= OnMouseLeave;
             }
             _hints.Clear();
             _window?.Dispose();
