@@ -26,9 +26,10 @@ namespace DalbeRio.Classes.Update {
             };
 
             // A non-blank value of LAMA_UPDATE_FEED replaces the built-in feed; unset, empty or
-            // whitespace values fall back to FeedUrl.
+            // whitespace values fall back to FeedUrl. Velopack reads a local feed only as a folder
+            // path, so a file:// URL is handed over as its local path.
             var feed = Environment.GetEnvironmentVariable(FeedOverrideVariable);
-            return new UpdateManager(string.IsNullOrWhiteSpace(feed) ? FeedUrl : feed, options);
+            return new UpdateManager(string.IsNullOrWhiteSpace(feed) ? FeedUrl : feed!.StartsWith("file:") ? new Uri(feed).LocalPath : feed, options);
         }
     }
 }
