@@ -29,6 +29,8 @@ public static class TestEnv
         // Kein Test erreicht die festen Adressen: ohne eigenen Server zeigen sie auf einen geschlossenen Port.
         Environment.SetEnvironmentVariable("LAMA_STATUS_URL", "http://127.0.0.1:9/index.json");
         Environment.SetEnvironmentVariable("LAMA_PORTAL_URL", "http://127.0.0.1:9/");
+        // Wie Program.Main: Velopack zuerst (sonst scheitert die Updateprüfung beim Start von Main).
+        Velopack.VelopackApp.Build().Run();
     }
 
     /// <summary>%AppData%\Velmerex\DalbeRio, wie SettingsManager und ShowLog ihn bilden.</summary>
