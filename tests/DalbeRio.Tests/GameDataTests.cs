@@ -13,23 +13,8 @@ public class GameDataTests
     private static readonly string Characters = Path.Combine("USER", "Client", "0", "CustomCharacters");
 
     /// <summary>Speichert die Einstellungen, öffnet Main und wartet, bis Main_Load (auch der Statusabruf) fertig ist.</summary>
-    internal static Main StartMain(string live, string ptu, string backup)
-    {
-        SettingsManager.Save(new SettingsRoot { FolderPath = { LiveFolder = live, PtuFolder = ptu, BackupFolder = backup } });
-        var main = new Main();
-        main.Show();
-        var pu = Ui.Find<StatusDot>(main, "LBL_puStatusValue");
-        Ui.WaitUntil(() => pu.Text != Loc.Get("Status.Suchen"));
-        return main;
-    }
-
-    /// <summary>Wie StartMain; schließt Main danach, damit OnFormClosed die Hinweis-Timer beendet.</summary>
-    internal static void WithMain(string live, string ptu, string backup, Action<Main> body) => Ui.Run(() =>
-    {
-        var main = StartMain(live, ptu, backup);
-        try { body(main); }
-        finally { main.Close(); }
-    });
+    internal static void WithMain(string live, string ptu, string backup, Action<Main> body) =>
+        MainWindow.With(new SettingsRoot { FolderPath = { LiveFolder = live, PtuFolder = ptu, BackupFolder = backup } }, body);
 
     private static void Write(string path, string text)
     {

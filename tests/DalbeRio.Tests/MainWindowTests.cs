@@ -24,13 +24,7 @@ internal static class MainWindow
         return main;
     }
 
-    /// <summary>Wie Open; schließt Main danach, damit OnFormClosed die Hinweis-Timer beendet (Ui.Run entsorgt nur).</summary>
-    public static void With(SettingsRoot settings, Action<Main> body) => Ui.Run(() =>
-    {
-        var main = Open(settings);
-        try { body(main); }
-        finally { main.Close(); }
-    });
+    public static void With(SettingsRoot settings, Action<Main> body) => Ui.Run(() => body(Open(settings)));
 
     /// <summary>Die Kartenakzente verlassen Theme.Dim erst am Ende von Main_Load, nach der Statusabfrage.</summary>
     public static bool Loaded(Main main) => Ui.Find<RoundedPanel>(main, "CARD_Live").AccentColor != Theme.Dim;
