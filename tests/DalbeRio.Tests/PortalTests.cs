@@ -59,6 +59,8 @@ public sealed class PortalTests : IDisposable
         await Until(() => answer.Texts.Count == 2);
         Assert.Contains("Der Wiederherstellungscode ist ungültig.", answer.Texts[1]);
 
+        // Die Meldung ist erst zu, wenn "Weiter" wieder frei ist (finally nach MessageBox.Show).
+        await Until(() => Button(dlg, "Portal.Next").Enabled);
         Input(dlg).Text = old;
         Button(dlg, "Portal.Next").PerformClick();
         await Until(() => Code(dlg).Visible);

@@ -74,9 +74,19 @@ public static class Ui
 
     public static void Run(Action body) => Run(() => { body(); return Task.CompletedTask; });
 
-    /// <summary>Führt den Testkörper auf dem UI-Thread aus und pumpt, bis er fertig ist.</summary>
-    public static void Run(Func<Task> body)
+    /// <summary>
+    /// Führt den Testkörper auf dem UI-Thread aus und pumpt, bis er fertig ist. Am Ende des Körpers schließt er
+    /// offene modale Dialoge: läuft der Körper in ihrer Schleife, scheitert ein Fehler darin, statt zu hängen.
+    /// </summary>
+    public static void Run(Func<Task> test)
     {
+        async Task body()
+        {
+            try { await test(); }
+            // Hide statt Close: beendet auch einen Dialog, der das Schließen ablehnt (PortalSetupDialog mit Code).
+            finally { foreach (var form in Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToList()) form.Hide(); }
+        }
+
         ExceptionDispatchInfo? error = null;
         using var done = new ManualResetEventSlim();
         Queue.Add(() =>

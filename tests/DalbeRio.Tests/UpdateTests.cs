@@ -38,7 +38,7 @@ public sealed class UpdateTests : IDisposable
     }
 
     [Fact]
-    public void UpdateWindow_InstallsNewerRelease_ThroughVelopacksUpdater() => Run(async () =>
+    public void UpdateWindow_InstallsNewerRelease_ThroughVelopacksUpdater() => Ui.Run(async () =>
     {
         var settings = SettingsManager.Load();
         settings.GameSettings.UpdateChannel = "beta";
@@ -76,7 +76,7 @@ public sealed class UpdateTests : IDisposable
     });
 
     [Fact]
-    public void UpdateCheck_FromMenu_ReportsEachOutcome() => Run(async () =>
+    public void UpdateCheck_FromMenu_ReportsEachOutcome() => Ui.Run(async () =>
     {
         UpdateAvailableForm? window = null;
         using var answer = new DialogAnswerer(f => { window = f as UpdateAvailableForm; return DialogResult.None; });
@@ -104,7 +104,7 @@ public sealed class UpdateTests : IDisposable
     });
 
     [Fact]
-    public void LegacyInstall_OfferedAfterStartupCheck_YesRunsItsUninstaller() => Run(async () =>
+    public void LegacyInstall_OfferedAfterStartupCheck_YesRunsItsUninstaller() => Ui.Run(async () =>
     {
         Feed("release", "1.0.0");
         // Steht für Inno Setups unins000.exe und schreibt seine Argumente auf.
@@ -210,13 +210,6 @@ public sealed class UpdateTests : IDisposable
         Environment.SetEnvironmentVariable(AppUpdater.FeedOverrideVariable, new Uri(_feed + "/").AbsoluteUri);
         return Path.Combine(_feed, file);
     }
-
-    /// <summary>Ui.Run, das am Ende offene Dialoge schließt: ein Fehler in ihrer Schleife lässt den Test scheitern statt hängen.</summary>
-    private static void Run(Func<Task> body) => Ui.Run(async () =>
-    {
-        try { await body(); }
-        finally { foreach (var form in Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToList()) form.Close(); }
-    });
 
     private static async Task Until(Func<bool> condition)
     {
