@@ -29,6 +29,10 @@ public static class TestEnv
         // Kein Test erreicht die festen Adressen: ohne eigenen Server zeigen sie auf einen geschlossenen Port.
         Environment.SetEnvironmentVariable("LAMA_STATUS_URL", "http://127.0.0.1:9/index.json");
         Environment.SetEnvironmentVariable("LAMA_PORTAL_URL", "http://127.0.0.1:9/");
+        // Monos Dateidialog beginnt im zuletzt benutzten Ordner (~/.mono/mwf_config). Gibt es ihn nicht mehr (ein gelöschter
+        // Klon), beginnt er auf dem Desktop und findet den eingetippten Pfad nicht: daher ein Ordner, den es gibt.
+        Type.GetType("System.Windows.Forms.MWFConfig, System.Windows.Forms")?.GetMethod("SetValue", BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic)
+            ?.Invoke(null, ["FileDialog", "LastFolder", Environment.CurrentDirectory]);
         // Wie Program.Main: Velopack zuerst (sonst scheitert die Updateprüfung beim Start von Main).
         Velopack.VelopackApp.Build().Run();
     }
