@@ -150,7 +150,7 @@ public class SettingsDialogTests
         string parent = Path.Combine(TestEnv.NewDir(), "Meine Programme");
         Directory.CreateDirectory(parent);
         using var server = new FileServer();
-        File.Copy(TestEnv.HostApp, Path.Combine(server.Folder, "setup.exe"));
+        File.Copy(TestEnv.HostApp, Path.Combine(server.Dir, "setup.exe"));
         Environment.SetEnvironmentVariable("LAMA_GAMEGLASS_URL", server.Url + "setup.exe");
         Environment.SetEnvironmentVariable("LAMA_VOICEATTACK_URL", server.Url + "setup.exe");
         Run(Settings(Game()), async (_, dialog) =>
@@ -180,7 +180,7 @@ public class SettingsDialogTests
     {
         string parent = TestEnv.NewDir();
         using var server = new FileServer();
-        File.Copy(TestEnv.HostApp, Path.Combine(server.Folder, "setup.exe"));
+        File.Copy(TestEnv.HostApp, Path.Combine(server.Dir, "setup.exe"));
         Environment.SetEnvironmentVariable("LAMA_VOICEATTACK_URL", server.Url + "setup.exe");
         Environment.SetEnvironmentVariable("LAMA_GAMEGLASS_URL", server.Url + "fehlt.exe");
         // Der Installer läuft durch, legt aber kein VoiceAttack.exe an.

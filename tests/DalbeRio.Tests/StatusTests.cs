@@ -30,7 +30,7 @@ public class StatusTests
     public void MainStart_ShowsServedStatesAndCardAccents()
     {
         using var server = new FileServer();
-        File.WriteAllText(Path.Combine(server.Folder, "index.json"),
+        File.WriteAllText(Path.Combine(server.Dir, "index.json"),
             """{"systems":[{"name":"Platform","status":"maintenance"},{"name":"Persistent Universe","status":"operational"},{"name":"Electronic Access","status":"partial"}]}""");
         WithMain(server, main =>
         {
@@ -65,7 +65,7 @@ public class StatusTests
     public async Task GetStatusAsync_MapsStatusWord_MissingSystemIsError(string word, ServiceStatus expected)
     {
         using var server = new FileServer();
-        File.WriteAllText(Path.Combine(server.Folder, "index.json"),
+        File.WriteAllText(Path.Combine(server.Dir, "index.json"),
             $$"""{"systems":[{"name":"Persistent Universe","status":"{{word}}"},{"name":"Electronic Access","status":"operational"}]}""");
         Environment.SetEnvironmentVariable("LAMA_STATUS_URL", server.Url + "index.json");
         try

@@ -3,11 +3,8 @@
 //   frische Ordner, Pfad der HostApp (steht für die Windows-Programme, siehe stubs/HostApp).
 // - Ui.Run: UI-Code auf einem festen STA-Thread mit Nachrichtenschleife; Ui.WaitUntil pumpt, bis eine Bedingung gilt.
 // - DialogAnswerer: beantwortet modale Dialoge (MessageBox, Formulare), solange er lebt.
-// - FileServer: liefert Dateien aus einem Ordner über HttpListener auf 127.0.0.1.
 using System.Collections.Concurrent;
 using System.Diagnostics;
-using System.Net;
-using System.Net.Sockets;
 using System.Reflection;
 using System.Runtime.CompilerServices;
 using System.Runtime.ExceptionServices;
@@ -174,45 +171,4 @@ public sealed class DialogAnswerer : IDisposable
             .Concat(control.Controls.Cast<Control>().Select(TextOf)).Where(t => !string.IsNullOrEmpty(t)));
 
     public void Dispose() => _timer.Dispose();
-}
-
-/// <summary>Liefert die Dateien eines Ordners über HTTP auf 127.0.0.1 (HEAD und GET).</summary>
-public sealed class FileServer : IDisposable
-{
-    private readonly HttpListener _listener = new();
-
-    public string Folder { get; } = TestEnv.NewDir();
-    public string Url { get; }
-
-    public FileServer()
-    {
-        var probe = new TcpListener(IPAddress.Loopback, 0);
-        probe.Start();
-        Url = $"http://127.0.0.1:{((IPEndPoint)probe.LocalEndpoint).Port}/";
-        probe.Stop();
-        _listener.Prefixes.Add(Url);
-        _listener.Start();
-        _ = ServeAsync();
-    }
-
-    private async Task ServeAsync()
-    {
-        while (_listener.IsListening)
-        {
-            HttpListenerContext context;
-            try { context = await _listener.GetContextAsync(); }
-            catch { return; }
-            var path = Path.Combine(Folder, Uri.UnescapeDataString(context.Request.Url!.AbsolutePath.TrimStart('/')));
-            if (File.Exists(path))
-            {
-                var bytes = File.ReadAllBytes(path);
-                context.Response.ContentLength64 = bytes.Length;
-                if (context.Request.HttpMethod != "HEAD") await context.Response.OutputStream.WriteAsync(bytes, 0, bytes.Length);
-            }
-            else context.Response.StatusCode = 404;
-            context.Response.Close();
-        }
-    }
-
-    public void Dispose() => _listener.Close();
 }

@@ -5,7 +5,7 @@ namespace Updater.Tests
 {
     /// <summary>
     /// Kleiner HTTP-Server für Tests: liefert die Dateien aus Dir (GET und HEAD).
-    /// FailNext: so viele Anfragen enden mit 500; Delay: Pause in ms nach jedem 8-KB-Block.
+    /// Fehlt die Datei: 404. FailNext: so viele Anfragen enden mit 500; Delay: Pause in ms nach jedem 8-KB-Block.
     /// </summary>
     public sealed class FileServer : IDisposable
     {
@@ -34,12 +34,12 @@ namespace Updater.Tests
 
         private void Serve(HttpListenerContext ctx)
         {
-            var path = Path.Combine(Dir, ctx.Request.Url.AbsolutePath.TrimStart('/'));
+            var path = Path.Combine(Dir, ctx.Request.Url!.AbsolutePath.TrimStart('/'));
             var get = ctx.Request.HttpMethod == "GET";
             if (get) Interlocked.Increment(ref Gets);
             if (Interlocked.Decrement(ref FailNext) >= 0 || !File.Exists(path))
             {
-                ctx.Response.StatusCode = 500;
+                ctx.Response.StatusCode = File.Exists(path) ? 500 : 404;
                 ctx.Response.Close();
                 return;
             }
