@@ -178,9 +178,9 @@ namespace Updater
 
                 // Installer starten
                 UpdateStatus("Installer starten…");
-                // Runs synchronously on the UI thread for up to ten minutes, so the window does
-                // not repaint while the installer runs.
-                int installerExitCode = InstallerRunner.RunInstallerAndWait(UpdateSettings.TempDownloadPath, UpdateSettings.InstallerArguments, TimeSpan.FromMinutes(10));
+                // Waits for up to ten minutes on the thread pool, so the window keeps repainting
+                // while the installer runs.
+                int installerExitCode = await Task.Run(() => InstallerRunner.RunInstallerAndWait(UpdateSettings.TempDownloadPath, UpdateSettings.InstallerArguments, TimeSpan.FromMinutes(10)));
                 Logger.Info("Installer exit code {0}", installerExitCode);
 
                 // Inno-Exit-Codes: 0 = Erfolg, 5 = erfolgreich aber Neustart unterdrückt (/NORESTART).

@@ -111,10 +111,11 @@ namespace Updater
                     File.Move(tmpPath, destPath);
                     return (true, null);
                 }
-                catch (OperationCanceledException)
+                catch (OperationCanceledException) when (ct.IsCancellationRequested)
                 {
                     // Cancellation is rethrown instead of counted as a failed attempt, so it skips
-                    // both the retry and the cleanup below.
+                    // both the retry and the cleanup below. The client's timeout also throws this
+                    // exception without ct being cancelled; it counts as a failed attempt.
                     throw;
                 }
                 catch (Exception ex)

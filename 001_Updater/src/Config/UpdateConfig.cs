@@ -26,7 +26,7 @@ namespace Updater.Config
                     });
                 }
             }
-            catch
+            catch when (!ct.IsCancellationRequested)
             {
                 return null;
             }
@@ -47,8 +47,8 @@ namespace Updater.Config
             var envUrl = Environment.GetEnvironmentVariable("UPDATER_URL");
             var url = string.IsNullOrWhiteSpace(envUrl) ? urlFromSettings : envUrl;
 
-            // Network errors return null here. Only then is the local update-config.json tried; a
-            // parse error in that file throws instead of returning null.
+            // Network errors return null here, a cancelled ct throws. Only on null is the local
+            // update-config.json tried; a parse error in that file throws instead of returning null.
             var cfg = await LoadFromUrlAsync(url, ct);
 
             if (cfg == null)
