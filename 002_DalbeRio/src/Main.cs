@@ -170,8 +170,9 @@ namespace DalbeRio
         {
             base.OnFormClosed(e);
             // Disposed after the base call so hints stay attached until the form has finished
-            // closing.
+            // closing. Disposing the tray icon also removes it from the notification area.
             _hints.Dispose();
+            tray?.Dispose();
         }
 
         private async void Main_Load(object sender, EventArgs e)
@@ -259,7 +260,7 @@ namespace DalbeRio
 
         private void programmToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            var settingsForm = new MainSettings();
+            using var settingsForm = new MainSettings();
             // Runs after the settings dialog saves. Settings are reloaded from disk rather than
             // taken from the dialog.
             settingsForm.SettingsChanged += () =>
@@ -268,9 +269,10 @@ namespace DalbeRio
                 PathProvider.Initialize(confsettings);
                 LoggingControl.Apply(confsettings.GameSettings.WriteLog);
                 _hints.Enabled = confsettings.GameSettings.HintsEnabled;
-                // The GameGlass and VoiceAttack controllers are rebuilt because each one captures
-                // its executable path when it is constructed. Without this, a changed path would
-                // have no effect until restart.
+                // The launcher, GameGlass and VoiceAttack controllers are rebuilt because each one
+                // captures its executable path when it is constructed. Without this, a changed path
+                // would have no effect until restart.
+                launcherController = new ExternalProcessController("RSI Launcher", PathProvider.LauncherFile);
                 gameGlassController = new ExternalProcessController(
                "GameGlass Hub",
                PathProvider.GameGlassFile
@@ -603,12 +605,12 @@ namespace DalbeRio
 
         private void TSMI_Logs_Click(object sender, EventArgs e)
         {
-            var log = new ShowLog();
+            using var log = new ShowLog();
             log.ShowDialog();
         }
         private void TSM_FileManagerForm(object sender, EventArgs e)
         {
-            var fmForm = new FileManagerForm();
+            using var fmForm = new FileManagerForm();
             fmForm.ShowDialog();
         }
 

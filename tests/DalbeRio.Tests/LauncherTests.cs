@@ -80,7 +80,11 @@ public sealed class LauncherTests : IDisposable
     [Fact]
     public void Click_WhileLauncherRuns_AsksAndStopsItOnYes()
     {
-        Process.Start(TestEnv.CopyHostApp(_launcher, "RSI Launcher.exe"))!.Dispose();
+        // Zwei Instanzen: Ja beendet beide.
+        var launcher = TestEnv.CopyHostApp(_launcher, "RSI Launcher.exe");
+        Process.Start(launcher)!.Dispose();
+        Process.Start(launcher)!.Dispose();
+        Ui.WaitUntil(() => Own("RSI Launcher").Length == 2);
         MainWindow.With(Settings(), main =>
         {
             Assert.Equal(LauncherState.LauncherRunning, Button(main).State);
@@ -116,6 +120,26 @@ public sealed class LauncherTests : IDisposable
             Ui.WaitUntil(() => !Running("StarCitizen") && Button(main).State == LauncherState.LauncherRunning);
             Assert.Contains("Spiel beenden?", Assert.Single(answerer.Texts));
             Assert.True(Running("RSI Launcher"));
+        });
+    }
+
+    [Fact]
+    public void Click_AfterLauncherChangedInSettings_StartsTheNewLauncher()
+    {
+        var launcherExe = TestEnv.CopyHostApp(_launcher, "RSI Launcher.exe");
+        var settings = Settings(gameGlass: false, voiceAttack: false);
+        settings.FolderPath.Launcher = TestEnv.NewDir();
+        Modal.Run<DalbeRio.Windows.MainSettings>(settings, "programmToolStripMenuItem", (main, dialog) =>
+        {
+            using (Modal.Answer(f => Modal.PickFile(f, launcherExe))) Ui.Find<Button>(dialog, "RBTN_SetLauncherFolder").PerformClick();
+            Ui.Find<Button>(dialog, "R").PerformClick();
+            using var answerer = new DialogAnswerer(DialogResult.OK);
+
+            Click(Button(main));
+
+            Ui.WaitUntil(() => Running("RSI Launcher") || answerer.Texts.Count > 0);
+            Assert.Empty(answerer.Texts);
+            return Task.CompletedTask;
         });
     }
 

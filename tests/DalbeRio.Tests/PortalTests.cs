@@ -71,6 +71,30 @@ public sealed class PortalTests : IDisposable
     });
 
     [Fact]
+    public void Setup_CancelWhileRequestRuns_KeepsDialogOpenForTheCode() => Ui.Run(async () =>
+    {
+        // Ein Portal, das erst antwortet, nachdem der Nutzer abbrechen wollte.
+        using var slow = new HttpListener { Prefixes = { FreeUrl() } };
+        slow.Start();
+        Environment.SetEnvironmentVariable("LAMA_PORTAL_URL", slow.Prefixes.Single());
+        using var answer = Answer();
+        var dlg = await Reporting();
+        Input(dlg).Text = "Hans";
+        Button(dlg, "Portal.Next").PerformClick();
+        var request = await slow.GetContextAsync();
+        Button(dlg, "Btn.Cancel").PerformClick();
+        dlg.DialogResult = DialogResult.Cancel; // wie Escape oder das Schließkreuz
+        await Task.Delay(200);
+        Assert.True(dlg.Visible);
+
+        var body = System.Text.Encoding.UTF8.GetBytes("""{"deviceToken":"t1","recoveryCode":"CODE-1","installation":{"label":"Hans"}}""");
+        request.Response.OutputStream.Write(body, 0, body.Length);
+        request.Response.Close();
+        await Until(() => Code(dlg).Visible);
+        Assert.Equal("CODE-1", Code(dlg).Text);
+    });
+
+    [Fact]
     public void Reporting_Registered_FetchesSessionAndOpensItsUrl() => Ui.Run(async () =>
     {
         var client = new PortalClient(new Uri(Url), "LL", "1.0", new FileCredentialStore(CredsFile));
@@ -139,11 +163,17 @@ public sealed class PortalTests : IDisposable
 
     private static string StartPortal()
     {
+        var url = FreeUrl();
+        new PortalApi().Start(url);
+        return url;
+    }
+
+    private static string FreeUrl()
+    {
         var probe = new TcpListener(IPAddress.Loopback, 0);
         probe.Start();
         var url = $"http://127.0.0.1:{((IPEndPoint)probe.LocalEndpoint).Port}/";
         probe.Stop();
-        new PortalApi().Start(url);
         return url;
     }
 

@@ -77,6 +77,7 @@ namespace DalbeRio.Classes
                     return true;
                 }
 
+                bool allStopped = true;
                 foreach (var process in processes)
                 {
                     log.Info($"Attempting to gracefully stop {_processName} (PID {process.Id})...");
@@ -92,9 +93,7 @@ namespace DalbeRio.Classes
                         if (exited)
                         {
                             log.Info($"{_processName} exited cleanly.");
-                            // Returns after the first process that exits, so further instances
-                            // with the same name are left running.
-                            return true;
+                            continue;
                         }
                     }
 
@@ -105,14 +104,16 @@ namespace DalbeRio.Classes
                     if (killedExited)
                     {
                         log.Info($"{_processName} terminated via Kill().");
-                        return true;
+                        continue;
                     }
 
                     log.Error($"{_processName} could not be terminated.");
+                    allStopped = false;
                 }
 
-                // False only when every instance survived both the close request and Kill().
-                return false;
+                // Every instance with the name is stopped; false when any survived both the close
+                // request and Kill().
+                return allStopped;
             }
             catch (Exception ex)
             {

@@ -4,10 +4,11 @@ namespace DalbeRio.Classes
     public class SettingsRoot
     {
         /// <summary>
-        /// Schema version read by SettingsUpgrader; new objects start at 1, so they pass through
-        /// every upgrade step.
+        /// Schema version read by SettingsUpgrader; new objects start at the current version, so
+        /// defaults saved with later user choices are not upgraded again. XmlSettingsMigrator sets
+        /// 1, so migrated settings pass through every upgrade step.
         /// </summary>
-        public int Version { get; set; } = 1;
+        public int Version { get; set; } = SettingsUpgrader.CurrentVersion;
         public GameSettings GameSettings { get; set; } = new();
         public FolderPath FolderPath { get; set; } = new();
         public GameGlass GameGlass { get; set; } = new();

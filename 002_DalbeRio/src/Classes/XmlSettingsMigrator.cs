@@ -37,6 +37,7 @@ namespace DalbeRio.Classes {
                 bool.Parse(parent?.Element(name)?.Value ?? "false");
 
             return new SettingsRoot {
+                Version = 1,
                 GameSettings = new GameSettings {
                     Language = ToStr(gameSettings, "Language", "de"),
                     WriteLog = ToBool(gameSettings, "WriteLog"),

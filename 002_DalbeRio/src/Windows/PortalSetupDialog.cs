@@ -183,9 +183,10 @@ public sealed class PortalSetupDialog : Form
             return;
         }
 
-        // Blocks a second submit while the request runs. The finally block re-enables it on every
-        // path, including success, where it becomes Done.
-        _btnOk.Enabled = false;
+        // Blocks a second submit, and Cancel, while the request runs; OnFormClosing keeps the dialog
+        // open meanwhile, so a returned code is always shown. The finally block re-enables both on
+        // every path, including success, where OK becomes Done.
+        _btnOk.Enabled = _btnCancel.Enabled = false;
         UseWaitCursor = true;
         try
         {
@@ -213,7 +214,7 @@ public sealed class PortalSetupDialog : Form
         finally
         {
             UseWaitCursor = false;
-            _btnOk.Enabled = true;
+            _btnOk.Enabled = _btnCancel.Enabled = true;
         }
     }
 
@@ -237,9 +238,10 @@ public sealed class PortalSetupDialog : Form
 
     protected override void OnFormClosing(FormClosingEventArgs e)
     {
-        if (_codeShown && DialogResult != DialogResult.OK)
+        if ((_codeShown || !_btnCancel.Enabled) && DialogResult != DialogResult.OK)
         {
-            // The recovery code must be shown at least once after registering/recovering.
+            // The recovery code must be shown at least once after registering/recovering, and
+            // a running request may still return one.
             e.Cancel = true;
             return;
         }
