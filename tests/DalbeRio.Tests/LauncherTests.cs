@@ -201,7 +201,9 @@ public sealed class LauncherTests : IDisposable
         var name = "Stubborn" + Guid.NewGuid().ToString("N").Substring(0, 6);
         var shell = Path.Combine(TestEnv.NewDir(), name);
         File.Copy("/bin/sh", shell);
-        using var stubborn = Process.Start(new ProcessStartInfo(shell, "-c \"trap '' TERM; read x\"") { UseShellExecute = false, RedirectStandardInput = true })!;
+        using var stubborn = Process.Start(new ProcessStartInfo(shell, "-c \"trap '' TERM; echo bereit; read x\"") { UseShellExecute = false, RedirectStandardInput = true, RedirectStandardOutput = true })!;
+        // Erst wenn die Falle steht; sonst beendet schon das SIGTERM die Shell.
+        stubborn.StandardOutput.ReadLine();
 
         var watch = Stopwatch.StartNew();
         Assert.True(await new ExternalProcessController(name, shell).StopAsync(timeoutMs: 500));
