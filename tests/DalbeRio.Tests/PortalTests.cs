@@ -2,7 +2,6 @@
 // stubs/PortalServer (im Prozess gestartet). Einen Browser öffnet Mono nicht: ein Lauf endet dort in "Portal.OpenFailed".
 using System.ComponentModel;
 using System.Net;
-using System.Net.Sockets;
 using System.Windows.Forms;
 using DalbeRio.Classes;
 using DalbeRio.Classes.Portal;
@@ -74,7 +73,7 @@ public sealed class PortalTests : IDisposable
     public void Setup_CancelWhileRequestRuns_KeepsDialogOpenForTheCode() => Ui.Run(async () =>
     {
         // Ein Portal, das erst antwortet, nachdem der Nutzer abbrechen wollte.
-        using var slow = new HttpListener { Prefixes = { FreeUrl() } };
+        using var slow = new HttpListener { Prefixes = { FileServer.FreeUrl() } };
         slow.Start();
         Environment.SetEnvironmentVariable("LAMA_PORTAL_URL", slow.Prefixes.Single());
         using var answer = Answer();
@@ -163,17 +162,8 @@ public sealed class PortalTests : IDisposable
 
     private static string StartPortal()
     {
-        var url = FreeUrl();
+        var url = FileServer.FreeUrl();
         new PortalApi().Start(url);
-        return url;
-    }
-
-    private static string FreeUrl()
-    {
-        var probe = new TcpListener(IPAddress.Loopback, 0);
-        probe.Start();
-        var url = $"http://127.0.0.1:{((IPEndPoint)probe.LocalEndpoint).Port}/";
-        probe.Stop();
         return url;
     }
 

@@ -11,15 +11,21 @@ namespace Updater.Tests
     {
         private readonly HttpListener _listener = new();
         public readonly string Dir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName())).FullName;
-        public readonly string Url;
+        public readonly string Url = FreeUrl();
         public int FailNext, Delay, Gets;
 
-        public FileServer()
+        /// <summary>Adresse auf 127.0.0.1 mit einem freien Port.</summary>
+        public static string FreeUrl()
         {
             var tcp = new TcpListener(IPAddress.Loopback, 0);
             tcp.Start();
-            Url = $"http://127.0.0.1:{((IPEndPoint)tcp.LocalEndpoint).Port}/";
+            var url = $"http://127.0.0.1:{((IPEndPoint)tcp.LocalEndpoint).Port}/";
             tcp.Stop();
+            return url;
+        }
+
+        public FileServer()
+        {
             _listener.Prefixes.Add(Url);
             _listener.Start();
             Task.Run(async () =>
