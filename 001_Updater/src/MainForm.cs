@@ -9,7 +9,7 @@ namespace Updater
         private static readonly HttpClient Http = new();
 
         private readonly UpdaterCore _core;
-        private System.Threading.CancellationTokenSource? _cts;
+        private CancellationTokenSource? _cts;
         private readonly bool _autoStart;
         private UpdateInfo? _loadedInfo;
 
@@ -154,7 +154,7 @@ namespace Updater
             btnCancel.Enabled = true;
             // A fresh token source per run, because a cancelled source cannot be reset. The cancel
             // handler reads this field.
-            _cts = new System.Threading.CancellationTokenSource();
+            _cts = new CancellationTokenSource();
             try
             {
                 UpdateStatus("Starte Download…");
@@ -542,4 +542,4 @@ namespace Updater
             PerformLayout();
         }
     }
-    }
+}

@@ -31,4 +31,4 @@ namespace Updater
             }
         }
     }
-    }
+}

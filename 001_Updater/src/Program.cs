@@ -8,10 +8,10 @@ namespace Updater
             ApplicationConfiguration.Initialize();
 
             // Matches only the exact token "--auto"; "--AUTO" or "--auto=1" are ignored.
-            bool autoStart = System.Linq.Enumerable.Contains(args, "--auto");
+            bool autoStart = args.Contains("--auto");
 
             // Read optional `--channel=beta|stable` argument and set update URL in settings
-            var channelArg = System.Linq.Enumerable.FirstOrDefault(args, a => a.StartsWith("--channel="));
+            var channelArg = args.FirstOrDefault(a => a.StartsWith("--channel="));
             // Only the text between the first and second '=' is used. Any value other than "beta"
             // keeps the default stable URL.
             var channel = channelArg?.Split('=')[1].ToLower() ?? "release";

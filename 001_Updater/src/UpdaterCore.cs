@@ -7,7 +7,6 @@ using System.Text.Json;
 using System.Threading;
 using System.Threading.Tasks;
 using NLog;
-using Updater;
 using Updater.Config;
 
 namespace Updater
