@@ -31,7 +31,7 @@ namespace Updater
             btnStartUpdate.Enabled = false;
             _autoStart = autoStart;
 
-            // Log-Detail verstecken bis Nutzer Details aufklappt (UI/UX gemäß Spec)
+            // Log-Detail verstecken bis Nutzer Details aufklappt
             txtLog.Visible = false;
 
             // Beim Laden des Formulars Updateinfo laden (async)
@@ -167,12 +167,10 @@ namespace Updater
                 });
 
                 // Download mit Resume/Verify
-                var (success, downloadedFile) = await _core.DownloadWithResumeAndVerifyAsync(info, UpdateSettings.TempDownloadPath, progress, _cts.Token);
-                // On failure the second tuple element carries the error text shown to the user,
-                // not a file path.
+                var (success, error) = await _core.DownloadWithResumeAndVerifyAsync(info, UpdateSettings.TempDownloadPath, progress, _cts.Token);
                 if (!success)
                 {
-                    UpdateStatus($"Download fehlgeschlagen: {downloadedFile}");
+                    UpdateStatus($"Download fehlgeschlagen: {error}");
                     return;
                 }
 
@@ -248,7 +246,7 @@ namespace Updater
             Logger.Info(text);
         }
 
-        // ─── Zusätzliche UI-Ereignishandler (UI/UX-Komponenten) ─────────
+        // ─── UI-Ereignishandler ─────────
 
         private void btnDetails_Click(object? sender, EventArgs e)
         {
