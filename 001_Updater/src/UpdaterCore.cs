@@ -81,7 +81,7 @@ namespace Updater
             if (File.Exists(destPath))
                 File.Delete(destPath);
 
-            for (int attempt = 1; attempt <= 3; attempt++)
+            for (int attempt = 1; attempt <= Config.UpdateSettings.DownloadMaxAttempts; attempt++)
             {
                 try
                 {
@@ -126,8 +126,8 @@ namespace Updater
                     // The backoff is 2 s after attempt 1 and 4 s after attempt 2. The delay
                     // ignores ct, so cancelling during a wait takes effect only at the next
                     // download.
-                    if (attempt < 3)
-                        await Task.Delay(TimeSpan.FromSeconds(2 * attempt), CancellationToken.None);
+                    if (attempt < Config.UpdateSettings.DownloadMaxAttempts)
+                        await Task.Delay(TimeSpan.FromSeconds(Config.UpdateSettings.DownloadBackoffBase.TotalSeconds * attempt), CancellationToken.None);
                     else
                         return (false, $"Download fehlgeschlagen nach 3 Versuchen: {ex.Message}");
                 }
