@@ -130,7 +130,7 @@ namespace DalbeRio
             // Sizes the status box to exactly three text lines of its own font. "Xg" covers both a
             // tall capital and a descender, so the measured height is a full line box.
             RTB_MainHelpText.Height = TextRenderer.MeasureText("Xg", RTB_MainHelpText.Font).Height * 3;
-            menuStrip1.Renderer = new DalbeRio.Classes.Design.ValdeNor();
+            menuStrip1.Renderer = new DalbeRio.Classes.Design.LamaDarkRenderer();
             ApplyLocalization();
             AddLanguageMenu();
             // Hint timing values are in milliseconds. Each fade tick changes opacity by FadeStep,

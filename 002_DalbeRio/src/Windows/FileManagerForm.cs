@@ -75,7 +75,7 @@ public partial class FileManagerForm : Form
     private void SetupContextMenu()
     {
         var menu = new ContextMenuStrip();
-        menu.Renderer = new ValdeNor();
+        menu.Renderer = new LamaDarkRenderer();
         menu.BackColor = Theme.Bar;
         menu.ForeColor = Theme.Text;
         menu.Font = Theme.Ui(9.75f);

@@ -6,9 +6,9 @@ using System.Windows.Forms;
 /// <summary>
 /// Dunkles Renderer-Profil für Menüleiste und Kontextmenüs.
 /// </summary>
-public class ValdeNor : ToolStripProfessionalRenderer
+public class LamaDarkRenderer : ToolStripProfessionalRenderer
 {
-    public ValdeNor() : base(new LamaDarkColorTable())
+    public LamaDarkRenderer() : base(new LamaDarkColorTable())
     {
         RoundedEdges = false;
     }
