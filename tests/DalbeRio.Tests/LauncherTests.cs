@@ -132,7 +132,7 @@ public sealed class LauncherTests : IDisposable
         Modal.Run<DalbeRio.Windows.MainSettings>(settings, "programmToolStripMenuItem", (main, dialog) =>
         {
             using (Modal.Answer(f => Modal.PickFile(f, launcherExe))) Ui.Find<Button>(dialog, "RBTN_SetLauncherFolder").PerformClick();
-            Ui.Find<Button>(dialog, "R").PerformClick();
+            Ui.Find<Button>(dialog, "RBTN_SaveClose").PerformClick();
             using var answerer = new DialogAnswerer(DialogResult.OK);
 
             Click(Button(main));

@@ -84,7 +84,7 @@ public class SettingsDialogTests
             using (Modal.Answer(f => Modal.PickFolder(f, backup))) Click(dialog, "RBTN_SetBackupFolder");
             Assert.Equal((ptu, launcher, backup), (Text(dialog, "TXB_GameFolderPath"), Text(dialog, "TXB_LauncherPath"), Text(dialog, "TXT_BackupFolder")));
 
-            Click(dialog, "R");
+            Click(dialog, "RBTN_SaveClose");
             var saved = SettingsManager.Load().FolderPath;
             Assert.Equal((live, ptu, launcher, backup), (saved.LiveFolder, saved.PtuFolder, saved.Launcher, saved.BackupFolder));
         });
@@ -129,7 +129,7 @@ public class SettingsDialogTests
             Ui.Find<ComboBox>(dialog, "CMB_UpdateChannel").SelectedItem = "Beta";
             try
             {
-                Click(dialog, "R");
+                Click(dialog, "RBTN_SaveClose");
                 Assert.False(dialog.Visible);
                 var saved = SettingsManager.Load();
                 Assert.Equal((true, false, true, true), (saved.GameGlass.CheckGameglass, saved.GameGlass.StartGameglassLauncher, saved.VoiceAttack.CheckVoiceAttack, saved.VoiceAttack.StartVoiceAttack));
@@ -168,7 +168,7 @@ public class SettingsDialogTests
                 Click(dialog, "RBTN_Setup" + app);
                 Assert.EndsWith(Loc.Get($"Settings.Msg.{key}AlreadyInstalled"), Info(dialog).TrimEnd());
             }
-            Click(dialog, "R");
+            Click(dialog, "RBTN_SaveClose");
             var saved = SettingsManager.Load();
             Assert.Equal((Path.Combine(parent, "GameGlass"), true, true), (saved.GameGlass.Gameglass, saved.GameGlass.CheckGameglass, saved.GameGlass.StartGameglassLauncher));
             Assert.Equal((Path.Combine(parent, "VoiceAttack"), true, true), (saved.VoiceAttack.Voiceattack, saved.VoiceAttack.CheckVoiceAttack, saved.VoiceAttack.StartVoiceAttack));

@@ -48,7 +48,7 @@ namespace DalbeRio.Windows
             label24 = new SectionLabel();
             RTB_SettingsHelpText = new System.Windows.Forms.RichTextBox();
             PGB_GameGlassInstall = new System.Windows.Forms.ProgressBar();
-            R = new RoundedButton();
+            RBTN_SaveClose = new RoundedButton();
             TTP_Settings = new System.Windows.Forms.ToolTip(components);
             CARD_Left.SuspendLayout();
             CARD_Right.SuspendLayout();
@@ -389,16 +389,16 @@ namespace DalbeRio.Windows
             PGB_GameGlassInstall.TabIndex = 2;
             PGB_GameGlassInstall.Visible = false;
             // 
-            // R
+            // RBTN_SaveClose
             // 
-            R.Kind = ButtonKind.Primary;
-            R.Location = new System.Drawing.Point(330, 466);
-            R.Name = "R";
-            R.Size = new System.Drawing.Size(220, 44);
-            R.TabIndex = 3;
-            R.Text = "Speichern & Schließen";
-            R.UseVisualStyleBackColor = false;
-            R.Click += R_Click;
+            RBTN_SaveClose.Kind = ButtonKind.Primary;
+            RBTN_SaveClose.Location = new System.Drawing.Point(330, 466);
+            RBTN_SaveClose.Name = "RBTN_SaveClose";
+            RBTN_SaveClose.Size = new System.Drawing.Size(220, 44);
+            RBTN_SaveClose.TabIndex = 3;
+            RBTN_SaveClose.Text = "Speichern & Schließen";
+            RBTN_SaveClose.UseVisualStyleBackColor = false;
+            RBTN_SaveClose.Click += RBTN_SaveClose_Click;
             // 
             // TTP_Settings
             // 
@@ -414,7 +414,7 @@ namespace DalbeRio.Windows
             Controls.Add(CARD_Left);
             Controls.Add(CARD_Right);
             Controls.Add(roundedPanel3);
-            Controls.Add(R);
+            Controls.Add(RBTN_SaveClose);
             FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedDialog;
             MaximizeBox = false;
             MinimizeBox = false;
@@ -451,7 +451,7 @@ namespace DalbeRio.Windows
         private System.Windows.Forms.TextBox TXB_GameGlassPath;
         private ThemedCheckBox CHK_SwitchVoiceAttack;
         private ThemedCheckBox CHK_SwitchGameGlass;
-        private RoundedButton R;
+        private RoundedButton RBTN_SaveClose;
         private System.Windows.Forms.ToolTip TTP_Settings;
         private ThemedCheckBox CHK_WriteLogfile;
         private RoundedButton RBTN_SetBackupFolder;

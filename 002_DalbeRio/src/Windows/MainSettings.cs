@@ -48,7 +48,7 @@ namespace DalbeRio.Windows
             RBTN_SetGameFolder.Text = Loc.Get("Settings.Btn.Set");
             RBTN_SetupGameGlass.Text = Loc.Get("Settings.Btn.Setup");
             RBTN_SetupVoiceAttack.Text = Loc.Get("Settings.Btn.Setup");
-            R.Text = Loc.Get("Settings.Btn.SaveClose");
+            RBTN_SaveClose.Text = Loc.Get("Settings.Btn.SaveClose");
             TXT_BackupFolder.PlaceholderText = Loc.Get("Settings.Ph.Backup");
             TXB_LauncherPath.PlaceholderText = Loc.Get("Settings.Ph.Launcher");
             TXB_GameFolderPath.PlaceholderText = Loc.Get("Settings.Ph.Game");
@@ -102,7 +102,7 @@ namespace DalbeRio.Windows
             statusWriter = new UiStatusWriter(RTB_SettingsHelpText);
         }
 
-        private void R_Click(object? sender, EventArgs e)
+        private void RBTN_SaveClose_Click(object? sender, EventArgs e)
         {
             if (confsettings != null)
                 SettingsManager.Save(confsettings);
