@@ -25,8 +25,7 @@ public static class PathProvider
 
         // The paths are relative and are resolved against the game folder by the caller. Both lie
         // under the same USER/Client/0 root.
-        Span<string> segments = ["USER", "Client", "0", "Controls", "Mappings"];
-        MappingPath = Path.Combine(segments);
+        MappingPath = Path.Combine("USER", "Client", "0", "Controls", "Mappings");
         CharacterPath = Path.Combine("USER", "Client", "0", "CustomCharacters");
     }
 }

@@ -49,10 +49,9 @@ public sealed class PortalClient
 
     public async Task<string> RecoverAsync(string recoveryCode, CancellationToken ct = default)
     {
-        var (host, version, os, culture) = (Environment.MachineName, _appVersion,
-            RuntimeInformation.OSDescription, CultureInfo.CurrentUICulture.Name);
         // This is the same context as ContextBody, with the recovery code in place of displayName.
-        var body = new { recoveryCode, host, appVersion = version, os, locale = culture };
+        var body = new { recoveryCode, host = Environment.MachineName, appVersion = _appVersion,
+            os = RuntimeInformation.OSDescription, locale = CultureInfo.CurrentUICulture.Name };
         var result = await SendAsync<CredentialsResponse>(HttpMethod.Post, $"apps/{_appCode}/recover", body, authorized: false, ct);
         // The old recovery code is superseded. The caller must show the returned one, or the
         // installation cannot be recovered again.
