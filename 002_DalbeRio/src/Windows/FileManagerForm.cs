@@ -6,11 +6,10 @@ namespace DalbeRio.Windows;
 
 public partial class FileManagerForm : Form
 {
-    /// <summary>
-    /// Set in the constructor before any handler can run. The Load handler fills it, and every
-    /// folder lookup reads from it.
-    /// </summary>
     private static readonly Logger log = LogManager.GetCurrentClassLogger();
+    /// <summary>
+    /// The Load handler fills it, and every folder lookup reads from it.
+    /// </summary>
     private SettingsRoot _settings;
     /// <summary>
     /// Column 1 is the date column. Together with _sortAscending starting false, the first listing
