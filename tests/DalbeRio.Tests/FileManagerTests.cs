@@ -1,4 +1,4 @@
-// Issue 8: der Datei-Manager (Tools → Datei-Manager) über Main: Liste mit Datum und Größe, Sortierung,
+// Der Datei-Manager (Tools → Datei-Manager) über Main: Liste mit Datum und Größe, Sortierung,
 // Kopieren mit und ohne Überschreiben, Löschen; die Rückfragen beantwortet der Test.
 using System.Reflection;
 using System.Windows.Forms;

@@ -1,4 +1,4 @@
-// Issue 5: Keymaps und Charaktere (Status, Sichern, Restore, Zurücksetzen) und die Cache-Bereinigungen,
+// Keymaps und Charaktere (Status, Sichern, Restore, Zurücksetzen) und die Cache-Bereinigungen,
 // über die Handler von Main (Schaltflächen und Menüeinträge nach Namen).
 using System.Windows.Forms;
 using DalbeRio.Classes;

@@ -1,4 +1,4 @@
-// Issue 6: Launcher-Schaltfläche (Starten und Beenden von RSI Launcher, Spiel, GameGlass, VoiceAttack),
+// Launcher-Schaltfläche (Starten und Beenden von RSI Launcher, Spiel, GameGlass, VoiceAttack),
 // Statuszeile der Hilfsprogramme und die Regeln von ExternalProcessController.
 using System.Diagnostics;
 using System.Windows.Forms;

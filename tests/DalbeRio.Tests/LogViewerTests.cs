@@ -1,4 +1,4 @@
-// Issue 8: das Log-Fenster (ShowLog mit LamaControls.LogViewer): Filter, Kopieren per Rechtsklick, fehlende Datei.
+// Das Log-Fenster (ShowLog mit LamaControls.LogViewer): Filter, Kopieren per Rechtsklick, fehlende Datei.
 using System.Reflection;
 using System.Windows.Forms;
 using DalbeRio.Classes;

@@ -1,4 +1,4 @@
-// Issue 9: Ticketportal (? → Reporting) über Main, PortalSetupDialog und PortalClient gegen den Stand-in
+// Ticketportal (? → Reporting) über Main, PortalSetupDialog und PortalClient gegen den Stand-in
 // stubs/PortalServer (im Prozess gestartet). Einen Browser öffnet Mono nicht: ein Lauf endet dort in "Portal.OpenFailed".
 using System.ComponentModel;
 using System.Net;

@@ -1,4 +1,4 @@
-// Issue 7: der Einstellungsdialog (Anwendung → Einstellungen) über Main, mit Setup von GameGlass und VoiceAttack.
+// Der Einstellungsdialog (Anwendung → Einstellungen) über Main, mit Setup von GameGlass und VoiceAttack.
 // Monos Ordner-, Datei- und Meldungsdialoge beantwortet der Test, solange sie offen sind.
 using System.Diagnostics;
 using System.Windows.Forms;

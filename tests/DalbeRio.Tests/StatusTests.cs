@@ -1,4 +1,4 @@
-// Issue 4: Statuszeile (RsiStatusClient, StatusUiHelper) und Kartenakzente beim Start von Main.
+// Statuszeile (RsiStatusClient, StatusUiHelper) und Kartenakzente beim Start von Main.
 using DalbeRio.Classes;
 using DalbeRio.Classes.Design;
 using DalbeRio.Classes.RsiWebsiteStatus;
