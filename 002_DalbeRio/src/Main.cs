@@ -60,7 +60,7 @@ namespace DalbeRio
 
         private System.ComponentModel.IContainer? components = null;
         private MenuStrip menuStrip1;
-        private ToolStripMenuItem einstellungenToolStripMenuItem;
+        private ToolStripMenuItem anwendungToolStripMenuItem;
         private ToolStripMenuItem toolsToolStripMenuItem;
         private ToolStripMenuItem toolStripMenuItem1;
         private Panel PAN_StatusRow;
@@ -79,7 +79,7 @@ namespace DalbeRio
         private Label TSSL_DateTime;
         private PictureBox pictureBox1;
         private SectionLabel label24;
-        private ToolStripMenuItem programmToolStripMenuItem;
+        private ToolStripMenuItem einstellungenToolStripMenuItem;
         private ToolStripSeparator toolStripSeparator1;
         private ToolStripMenuItem beendenToolStripMenuItem;
         private ToolStripMenuItem fileManagerToolStripMenuItem;
@@ -258,7 +258,7 @@ namespace DalbeRio
         /* #######################################################################*/
         #region FormCallEvents
 
-        private void programmToolStripMenuItem_Click(object sender, EventArgs e)
+        private void einstellungenToolStripMenuItem_Click(object sender, EventArgs e)
         {
             using var settingsForm = new MainSettings();
             // Runs after the settings dialog saves. Settings are reloaded from disk rather than
@@ -998,8 +998,8 @@ namespace DalbeRio
         private void ApplyLocalization()
         {
             // Menüs
-            einstellungenToolStripMenuItem.Text = Loc.Get("Menu.Anwendung");
-            programmToolStripMenuItem.Text = Loc.Get("Menu.Einstellungen");
+            anwendungToolStripMenuItem.Text = Loc.Get("Menu.Anwendung");
+            einstellungenToolStripMenuItem.Text = Loc.Get("Menu.Einstellungen");
             TSMI_Logs.Text = Loc.Get("Menu.Logs");
             beendenToolStripMenuItem.Text = Loc.Get("Menu.Beenden");
             toolsToolStripMenuItem.Text = Loc.Get("Menu.Tools");
@@ -1072,7 +1072,7 @@ namespace DalbeRio
             }
             // Inserted at index 2, which places it after Settings and Logs but before the
             // separator and Exit.
-            einstellungenToolStripMenuItem.DropDownItems.Insert(2, langMenu);
+            anwendungToolStripMenuItem.DropDownItems.Insert(2, langMenu);
         }
 
         private void OnLanguageSelected(object? sender, EventArgs e)
@@ -1111,8 +1111,8 @@ namespace DalbeRio
             components = new System.ComponentModel.Container();
             System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(Main));
             menuStrip1 = new MenuStrip();
+            anwendungToolStripMenuItem = new ToolStripMenuItem();
             einstellungenToolStripMenuItem = new ToolStripMenuItem();
-            programmToolStripMenuItem = new ToolStripMenuItem();
             TSMI_Logs = new ToolStripMenuItem();
             toolStripSeparator1 = new ToolStripSeparator();
             beendenToolStripMenuItem = new ToolStripMenuItem();
@@ -1190,7 +1190,7 @@ namespace DalbeRio
             menuStrip1.AutoSize = false;
             menuStrip1.BackColor = Theme.Bar;
             menuStrip1.Dock = DockStyle.Top;
-            menuStrip1.Items.AddRange(new ToolStripItem[] { einstellungenToolStripMenuItem, toolsToolStripMenuItem, resetToolStripMenuItem1, toolStripMenuItem1 });
+            menuStrip1.Items.AddRange(new ToolStripItem[] { anwendungToolStripMenuItem, toolsToolStripMenuItem, resetToolStripMenuItem1, toolStripMenuItem1 });
             menuStrip1.Location = new Point(0, 0);
             menuStrip1.Name = "menuStrip1";
             menuStrip1.Padding = new Padding(8, 0, 0, 0);
@@ -1198,22 +1198,22 @@ namespace DalbeRio
             menuStrip1.TabIndex = 4;
             menuStrip1.Text = "menuStrip1";
             // 
+            // anwendungToolStripMenuItem
+            // 
+            anwendungToolStripMenuItem.DropDownItems.AddRange(new ToolStripItem[] { einstellungenToolStripMenuItem, TSMI_Logs, toolStripSeparator1, beendenToolStripMenuItem });
+            anwendungToolStripMenuItem.Font = Theme.Ui(10F, FontStyle.Regular);
+            anwendungToolStripMenuItem.ForeColor = Theme.Muted;
+            anwendungToolStripMenuItem.Name = "anwendungToolStripMenuItem";
+            anwendungToolStripMenuItem.Padding = new Padding(12, 0, 12, 0);
+            anwendungToolStripMenuItem.Size = new Size(106, 38);
+            anwendungToolStripMenuItem.Text = "Anwendung";
+            // 
             // einstellungenToolStripMenuItem
             // 
-            einstellungenToolStripMenuItem.DropDownItems.AddRange(new ToolStripItem[] { programmToolStripMenuItem, TSMI_Logs, toolStripSeparator1, beendenToolStripMenuItem });
-            einstellungenToolStripMenuItem.Font = Theme.Ui(10F, FontStyle.Regular);
-            einstellungenToolStripMenuItem.ForeColor = Theme.Muted;
             einstellungenToolStripMenuItem.Name = "einstellungenToolStripMenuItem";
-            einstellungenToolStripMenuItem.Padding = new Padding(12, 0, 12, 0);
-            einstellungenToolStripMenuItem.Size = new Size(106, 38);
-            einstellungenToolStripMenuItem.Text = "Anwendung";
-            // 
-            // programmToolStripMenuItem
-            // 
-            programmToolStripMenuItem.Name = "programmToolStripMenuItem";
-            programmToolStripMenuItem.Size = new Size(180, 26);
-            programmToolStripMenuItem.Text = "Einstellungen";
-            programmToolStripMenuItem.Click += programmToolStripMenuItem_Click;
+            einstellungenToolStripMenuItem.Size = new Size(180, 26);
+            einstellungenToolStripMenuItem.Text = "Einstellungen";
+            einstellungenToolStripMenuItem.Click += einstellungenToolStripMenuItem_Click;
             // 
             // TSMI_Logs
             // 

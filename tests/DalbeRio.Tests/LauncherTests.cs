@@ -129,7 +129,7 @@ public sealed class LauncherTests : IDisposable
         var launcherExe = TestEnv.CopyHostApp(_launcher, "RSI Launcher.exe");
         var settings = Settings(gameGlass: false, voiceAttack: false);
         settings.FolderPath.Launcher = TestEnv.NewDir();
-        Modal.Run<DalbeRio.Windows.MainSettings>(settings, "programmToolStripMenuItem", (main, dialog) =>
+        Modal.Run<DalbeRio.Windows.MainSettings>(settings, "einstellungenToolStripMenuItem", (main, dialog) =>
         {
             using (Modal.Answer(f => Modal.PickFile(f, launcherExe))) Ui.Find<Button>(dialog, "RBTN_SetLauncherFolder").PerformClick();
             Ui.Find<Button>(dialog, "RBTN_SaveClose").PerformClick();

@@ -52,7 +52,7 @@ public class MainWindowTests
                 if (main == null || !MainWindow.Loaded(main) || Ui.Find<Label>(main, "TSSL_DateTime").Text == Loc.Get("Status.Loading")) return;
                 timer.Stop();
                 seen.AddRange(main.MainMenuStrip.Items.Cast<ToolStripItem>().Select(i => i.Text));
-                seen.AddRange(Ui.MenuItem(main, "einstellungenToolStripMenuItem").DropDownItems.Cast<ToolStripItem>().Select(i => i.Text));
+                seen.AddRange(Ui.MenuItem(main, "anwendungToolStripMenuItem").DropDownItems.Cast<ToolStripItem>().Select(i => i.Text));
                 seen.Add(Ui.Find<LauncherButtonControl>(main, "LBC_Launcher").TextStopped);
                 seen.Add(Ui.Find<Label>(main, "TSSL_Version").Text);
                 Ui.MenuItem(main, "beendenToolStripMenuItem").PerformClick();

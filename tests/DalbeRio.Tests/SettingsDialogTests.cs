@@ -22,7 +22,7 @@ public class SettingsDialogTests
         return dir;
     }
 
-    private static void Run(SettingsRoot settings, Func<Main, MainSettings, Task> body) => Modal.Run(settings, "programmToolStripMenuItem", body);
+    private static void Run(SettingsRoot settings, Func<Main, MainSettings, Task> body) => Modal.Run(settings, "einstellungenToolStripMenuItem", body);
 
     private static void Run(SettingsRoot settings, Action<MainSettings> body) =>
         Run(settings, (_, dialog) => { body(dialog); return Task.CompletedTask; });

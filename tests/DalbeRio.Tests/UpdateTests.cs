@@ -134,7 +134,7 @@ public sealed class UpdateTests : IDisposable
     {
         var main = Start();
         Ui.WaitUntil(() => main.Visible);
-        var languages = Ui.MenuItem(main, "einstellungenToolStripMenuItem").DropDownItems
+        var languages = Ui.MenuItem(main, "anwendungToolStripMenuItem").DropDownItems
             .OfType<ToolStripMenuItem>().Single(i => i.Text == "Sprache").DropDownItems.Cast<ToolStripMenuItem>().ToList();
         Assert.Equal(["de", "en", "fr", "es"], languages.Select(i => (string)i.Tag));
         Assert.Equal(["de"], languages.Where(i => i.Checked).Select(i => (string)i.Tag));
@@ -154,7 +154,7 @@ public sealed class UpdateTests : IDisposable
         Loc.SetLanguage("de");
         main = Start();
         Ui.WaitUntil(() => main.Visible);
-        Assert.Equal("Aplicación", Ui.MenuItem(main, "einstellungenToolStripMenuItem").Text);
+        Assert.Equal("Aplicación", Ui.MenuItem(main, "anwendungToolStripMenuItem").Text);
         Assert.Equal("Guardar", Ui.Find<Button>(main, "RBTN_LiveSave").Text);
     });
 
